@@ -1,0 +1,11 @@
+namespace DALNOVAN.Integration.Servicebus.Core
+{
+    /// <summary>
+    /// Marks whether a logged message is the outgoing request or the returned response.
+    /// </summary>
+    public enum LogMessageType
+    {
+        Request,
+        Response
+    }
+}
