@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using DALNOVAN.Integration.Servicebus.Core.Diagnostics;
 
 namespace DALNOVAN.Integration.Servicebus.Core
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Threading.Tasks;
-using DALNOVAN.Integration.Servicebus.Core.Diagnostics;
 
 namespace DALNOVAN.Integration.Servicebus.Core
 {
