@@ -9,11 +9,12 @@ namespace DALNOVAN.Integration.Servicebus.Core
     public static class ConfigurationLocation
     {
         /// <summary>
-        /// Cuts at the last backslash; a path with no backslash gives -1 and Substring throws.
+        /// Cuts at the platform's last directory separator; a path with none gives -1 and Substring
+        /// throws.
         /// </summary>
         public static string StripFileNameFromPath(string path)
         {
-            return path.Substring(0, path.LastIndexOf(@"\", System.StringComparison.Ordinal));
+            return path.Substring(0, path.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
         }
 
         public static string ConfigFilePath
@@ -21,8 +22,9 @@ namespace DALNOVAN.Integration.Servicebus.Core
             get
             {
                 var currentExecutingPath = StripFileNameFromPath(Assembly.GetExecutingAssembly().Location);
-                // For a location like C:\svc\Core.dll this yields C:\svc\VIMT.Config.
-                return string.Format(@"{0}\VIMT.Config", currentExecutingPath);
+                // For a location like C:\svc\Core.dll this yields C:\svc\VIMT.Config, and for
+                // /svc/Core.dll /svc/VIMT.Config.
+                return string.Format(@"{0}{1}VIMT.Config", currentExecutingPath, System.IO.Path.DirectorySeparatorChar);
             }
         }
 
@@ -35,8 +37,9 @@ namespace DALNOVAN.Integration.Servicebus.Core
         {
             var currentExecutingPath = StripFileNameFromPath(Assembly.GetExecutingAssembly().Location);
 
-            // Organization "Sales" gives C:\svc\VIMT.Sales.Config for a DLL in C:\svc.
-            return string.Format(@"{0}\VIMT.{1}.Config",currentExecutingPath,  organizationName);
+            // Organization "Sales" gives C:\svc\VIMT.Sales.Config for a DLL in C:\svc, and
+            // /svc/VIMT.Sales.Config for one in /svc.
+            return string.Format(@"{0}{2}VIMT.{1}.Config",currentExecutingPath,  organizationName, System.IO.Path.DirectorySeparatorChar);
         }
 
         public static string ConfigDefiningAssemblyPath

@@ -17,7 +17,7 @@ namespace DALNOVAN.Integration.Servicebus.Core
       try
       {
         string path = GetType().Assembly.Location;
-        path = path.Substring(0, path.LastIndexOf("\\"));
+        path = path.Substring(0, path.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
         var catalog = new DirectoryCatalog(path, "*.dll");
         aggregateCatalog.Catalogs.Add(catalog);
       }
