@@ -81,4 +81,20 @@ namespace DALNOVAN.Integration.Servicebus.Core.Tests
             return new TwoWayPassResponseMessage { Text = ((TwoWayPassMessage)message).Text.ToUpperInvariant() };
         }
     }
+
+    /// <summary>
+    /// The handler that App.config names for ConfiguredTest and, through it, as the default.
+    /// </summary>
+    public class ConfiguredHandler : RequestHandler
+    {
+        public override void Handle(object message)
+        {
+        }
+    }
+
+    [Export(typeof(IMessageHandler))]
+    [ExportMetadata("MessageType", "ConfiguredTest")]
+    public class ExportedForConfiguredHandler : ConfiguredHandler
+    {
+    }
 }
