@@ -22,9 +22,13 @@ namespace DALNOVAN.Integration.Servicebus.Core
             // Seconds times 1000 gives milliseconds: the default 600 becomes 600000 ms.
             var timerInterval = RefreshSeconds * 1000;
             // The timer is never started or stored, so the elapsed handler does not fire and
-            // expiry happens only on read.
-            var timer = new System.Timers.Timer(timerInterval);
-            timer.Elapsed += CacheTimerElapsed;
+            // expiry happens only on read. The timer rejects a zero or negative interval, so a
+            // setting of zero or less, which expires every entry on read, builds none.
+            if (timerInterval > 0)
+            {
+                var timer = new System.Timers.Timer(timerInterval);
+                timer.Elapsed += CacheTimerElapsed;
+            }
         }
 
         public void Dispose()

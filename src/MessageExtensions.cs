@@ -25,6 +25,13 @@ namespace DALNOVAN.Integration.Servicebus.Core
         {
             // Creates a message instance only to learn its CLR type.
             var message = MessageProvider.GetMessage(messageType);
+            if (message == null)
+            {
+                throw new SbApplicationException(string.Format("No message is exported for the message type {0}", messageType))
+                {
+                    RetrySupported = false
+                };
+            }
             return message.GetType();
         }
 

@@ -28,14 +28,15 @@ namespace DALNOVAN.Integration.Servicebus.Core
 
         /// <summary>
         /// The given stream is read with ToArray and is not disposed here; it stays owned by the
-        /// caller.
+        /// caller. A serialized body carries no export metadata, so the caller names its message
+        /// type.
         /// </summary>
-        public static IServicebusMessageWcf GetServiceBusMessage(SerializationFormat serializationFormat, MemoryStream message, bool isQueued = false)
+        public static IServicebusMessageWcf GetServiceBusMessage(SerializationFormat serializationFormat, MemoryStream message, string messageType, bool isQueued = false)
         {
             return new ServicebusMessageWcf
             {
                 ContentType = Serializer.GetContentType(serializationFormat),
-                MessageType = message.GetMessageType(),
+                MessageType = messageType,
                 IsQueued = isQueued,
                 Message = message.ToArray()
             };

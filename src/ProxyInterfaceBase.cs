@@ -65,6 +65,7 @@ namespace DALNOVAN.Integration.Servicebus.Core
             if (disposing)
             {
                 Close();
+                InnerChannelFactory.Abort();
             }
         }
 
@@ -119,10 +120,11 @@ namespace DALNOVAN.Integration.Servicebus.Core
                     }
                     if (!Equals(_InnerChannel, default(T)))
                     {
-                        // The faulted channel is dropped without Close or Abort, and a new one is
-                        // created from the same factory.
+                        // The faulted channel is aborted, and a new one is created from the same
+                        // factory.
                         if ((ChannelObject != null) && (ChannelObject.State == CommunicationState.Faulted) && RecreateOnFault)
                         {
+                            ChannelObject.Abort();
                             _InnerChannel = default(T);
                         }
                     }
@@ -187,8 +189,8 @@ namespace DALNOVAN.Integration.Servicebus.Core
 
         void Close()
         {
-            // Only an Opened channel is closed. A Created or Faulted channel is left in place.
-            if ((ChannelObject == null) || (ChannelObject.State != CommunicationState.Opened))
+            // A Created channel is closed too; a Faulted one makes Close throw and is aborted.
+            if (ChannelObject == null)
             {
                 return;
             }

@@ -25,6 +25,20 @@ namespace DALNOVAN.Integration.Servicebus.Core.Tests
         }
 
         [Fact]
+        public void EnvelopeFromSerializedBodyCarriesTheGivenMessageType()
+        {
+            var sent = new OneWayPassMessage { Text = "body" };
+
+            using (var body = MessagingSenderWcf.SerializeMessageBody(SerializationFormat.Json, sent))
+            {
+                var envelope = MessagingSenderWcf.GetServiceBusMessage(SerializationFormat.Json, body, TestMessageRegistry.OneWayPassTest);
+
+                Assert.Equal(TestMessageRegistry.OneWayPassTest, envelope.MessageType);
+                Assert.Equal(sent.Text, ((OneWayPassMessage)envelope.GetUntypedMessage()).Text);
+            }
+        }
+
+        [Fact]
         public void UnknownContentTypeCannotBeDeserialized()
         {
             var envelope = MessagingSenderWcf.GetServiceBusMessage(SerializationFormat.Xml, new OneWayPassMessage());
